@@ -860,7 +860,7 @@ public class ForestDesigner : EditorWindow
                 if (GUILayout.Button(texture1, GUILayout.Width(200), GUILayout.Height(40)))
                 {
                     //Save quality
-                    PlayerPrefs.SetInt("defaultQualityInt", defaultQualityInt);
+                    PlayerPrefs.SetInt("HPFDdefaultQualityInt", defaultQualityInt);
                     wizardPage = 5;
                 }
                 GUILayout.EndArea();
@@ -881,7 +881,7 @@ public class ForestDesigner : EditorWindow
                     }
                     runOnceBool = true;
 
-                    PlayerPrefs.SetInt("defaultQualityInt", defaultQualityInt);
+                    PlayerPrefs.SetInt("HPFDdefaultQualityInt", defaultQualityInt);
                     wizardPage = 0;
                 }
                 GUILayout.EndArea();
