@@ -13,4 +13,18 @@ public class OpenWindowTests : WindowTest
         Assert.Equal(new[] { "ForestDesigner" }, EditorHost.SceneRoots.Select(root => root.name));
         Assert.Equal(new[] { "TREES", "PLANTS", "ROCKS" }, Names(Find("ForestDesigner")));
     }
+
+    [Fact]
+    public void InitOpensTheWindowAndBackReusesTheExistingRoot()
+    {
+        ForestDesigner.Init();
+        window = EditorHost.Windows.Single();
+        EditorHost.Send(window);
+        Click("Btn_Trees", "Btn_GenTree", "Btn_Back");
+
+        Assert.Contains("button Btn_Settings", EditorHost.Drawn);
+        Assert.Single(EditorHost.SceneRoots);
+        Assert.Equal(new[] { "TREES", "PLANTS", "ROCKS" }, Names(Find("ForestDesigner")));
+        Assert.Single(Names(Find("/ForestDesigner/TREES")));
+    }
 }
