@@ -11,11 +11,6 @@ public class BakeTests : WindowTest
         return piece.GetComponent<SpriteRenderer>().sprite;
     }
 
-    internal static string Rgba(Color color)
-    {
-        return string.Join(" ", new[] { color.r, color.g, color.b, color.a }.Select(channel => (int)System.Math.Round(channel * 255)));
-    }
-
     [Fact]
     public void SaveTextureWritesThePrefabAndImageAndFlattensThePieceInItsSlot()
     {
@@ -61,7 +56,7 @@ public class BakeTests : WindowTest
         Click("Btn_SaveTexture");
         string name = plants.GetChild(0).name;
         Texture2D hq = SpriteOf(plants.GetChild(0)).texture;
-        Assert.Contains("box " + name + "_HQ", EditorHost.Drawn.Select(drawn => drawn.Split(' ').Take(2)).Select(words => string.Join(" ", words)));
+        Assert.Contains(EditorHost.Drawn, drawn => drawn.StartsWith("box " + name + "_HQ "));
 
         Click("Btn_QualityM");
         Assert.Equal(name + "_MQ", SpriteOf(plants.GetChild(0)).name);

@@ -63,14 +63,14 @@ public class RuleTests : WindowTest
         Transform piece = BakeOnePartRock();
         SpriteRenderer renderer = piece.GetComponent<SpriteRenderer>();
         // The bake keeps the half-transparent pixels, premultiplied.
-        Assert.Equal("102 51 77 64", BakeTests.Rgba(renderer.sprite.texture.GetPixel(30, 2)));
+        Assert.Equal("102 51 77 64", Rgba(renderer.sprite.texture.GetPixel(30, 2)));
 
         Click("Btn_Greyscale");
-        Assert.Equal("102 102 102 255", BakeTests.Rgba(renderer.sprite.texture.GetPixel(2, 2)));
-        Assert.Equal("0 0 0 0", BakeTests.Rgba(renderer.sprite.texture.GetPixel(30, 2)));
+        Assert.Equal("102 102 102 255", Rgba(renderer.sprite.texture.GetPixel(2, 2)));
+        Assert.Equal("0 0 0 0", Rgba(renderer.sprite.texture.GetPixel(30, 2)));
 
         Click("Btn_ChangeNormal", "Btn_QualityM");
-        Assert.Equal("204 102 153 255", BakeTests.Rgba(renderer.sprite.texture.GetPixel(1, 1)));
-        Assert.Equal("0 0 0 0", BakeTests.Rgba(renderer.sprite.texture.GetPixel(15, 1)));
+        Assert.Equal("204 102 153 255", Rgba(renderer.sprite.texture.GetPixel(1, 1)));
+        Assert.Equal("0 0 0 0", Rgba(renderer.sprite.texture.GetPixel(15, 1)));
     }
 }

@@ -63,6 +63,11 @@ public abstract class WindowTest : IDisposable
         return found.transform;
     }
 
+    protected static string Rgba(Color color)
+    {
+        return string.Join(" ", new[] { color.r, color.g, color.b, color.a }.Select(channel => (int)Math.Round(channel * 255)));
+    }
+
     protected static string[] Names(Transform transform)
     {
         return Enumerable.Range(0, transform.childCount).Select(i => transform.GetChild(i).name).ToArray();
