@@ -22,6 +22,7 @@ while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
     string command = words.FirstOrDefault() ?? "";
     string argument = words.Length > 1 ? words[1] : null;
     string toggle = EditorHost.Drawn.FirstOrDefault(drawn => drawn.StartsWith("toggle "));
+    GameObject selected = argument == null ? null : GameObject.Find(argument);
     if (argument == null && EditorHost.Drawn.Contains("button " + command))
         EditorHost.Send(window, clickImage: command);
     else if (command == "slider" && float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float value)
@@ -29,9 +30,9 @@ while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
         EditorHost.Send(window, sliderValue: value);
     else if (command == "toggle" && argument == null && toggle != null)
         EditorHost.Send(window, toggleValue: !toggle.EndsWith("True"));
-    else if (command == "select" && (argument == null || GameObject.Find(argument)))
+    else if (command == "select" && (argument == null || selected))
     {
-        Selection.activeGameObject = argument == null ? null : GameObject.Find(argument);
+        Selection.activeGameObject = selected;
         EditorHost.Send(window);
     }
     else

@@ -82,10 +82,9 @@ namespace UnityEditor
         {
             if (!File.Exists(assetPath))
                 return null;
-            string extension = Path.GetExtension(assetPath).ToLowerInvariant();
-            if (extension == ".prefab" && type == typeof(GameObject))
+            if (Path.GetExtension(assetPath).ToLowerInvariant() == ".prefab" && type == typeof(GameObject))
                 return PrefabUtility.Read(assetPath, false);
-            if (extension != ".png" && extension != ".psd")
+            if (!IsImage(assetPath))
                 return null;
             Texture2D texture = Texture2D.Read(assetPath);
             if (type == typeof(Sprite))
@@ -121,6 +120,12 @@ namespace UnityEditor
         {
         }
 
+        internal static bool IsImage(string path)
+        {
+            string extension = Path.GetExtension(path).ToLowerInvariant();
+            return extension == ".png" || extension == ".psd";
+        }
+
         static string GUIDOf(string path)
         {
             string guid = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(path))).ToLowerInvariant();
@@ -146,8 +151,7 @@ namespace UnityEditor
         // Images get a TextureImporter holding the settings that are set on it.
         public static AssetImporter GetAtPath(string path)
         {
-            string extension = Path.GetExtension(path).ToLowerInvariant();
-            return File.Exists(path) && (extension == ".png" || extension == ".psd") ? new TextureImporter() : null;
+            return File.Exists(path) && AssetDatabase.IsImage(path) ? new TextureImporter() : null;
         }
     }
 
