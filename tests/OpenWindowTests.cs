@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEditor;
+using UnityEngine;
 using Xunit;
 
 public class OpenWindowTests : WindowTest
@@ -26,5 +27,16 @@ public class OpenWindowTests : WindowTest
         Assert.Single(EditorHost.SceneRoots);
         Assert.Equal(new[] { "TREES", "PLANTS", "ROCKS" }, Names(Find("ForestDesigner")));
         Assert.Single(Names(Find("/ForestDesigner/TREES")));
+    }
+
+    [Fact]
+    public void OpeningOverARootAlreadyInTheSceneReusesItAndSettingsOpens()
+    {
+        new GameObject("ForestDesigner");
+        Open();
+        Click("Btn_Settings");
+
+        Assert.Contains("label Gobal Scale:", EditorHost.Drawn);
+        Assert.Single(EditorHost.SceneRoots);
     }
 }

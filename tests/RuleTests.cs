@@ -62,8 +62,8 @@ public class RuleTests : WindowTest
     {
         Transform piece = BakeOnePartRock();
         SpriteRenderer renderer = piece.GetComponent<SpriteRenderer>();
-        // The bake keeps the half-transparent pixels, premultiplied.
-        Assert.Equal("102 51 77 64", Rgba(renderer.sprite.texture.GetPixel(30, 2)));
+        // The bake keeps the half-transparent pixels as they are.
+        Assert.Equal("204 102 153 128", Rgba(renderer.sprite.texture.GetPixel(30, 2)));
 
         Click("Btn_Greyscale");
         Assert.Equal("102 102 102 255", Rgba(renderer.sprite.texture.GetPixel(2, 2)));

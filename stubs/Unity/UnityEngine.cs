@@ -285,6 +285,11 @@ namespace UnityEngine
             return new Color(one.r * two.r, one.g * two.g, one.b * two.b, one.a * two.a);
         }
 
+        public static Color operator /(Color color, float divisor)
+        {
+            return new Color(color.r / divisor, color.g / divisor, color.b / divisor, color.a / divisor);
+        }
+
         public static Color operator +(Color one, Color two)
         {
             return new Color(one.r + two.r, one.g + two.g, one.b + two.b, one.a + two.a);

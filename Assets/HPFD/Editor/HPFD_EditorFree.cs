@@ -115,9 +115,14 @@ public class ForestDesigner : EditorWindow
 
 
                     // Reuses an existing "ForestDesigner" root in the scene. Only a new root gets
-                    // the three TREES, PLANTS and ROCKS groups created under it.
+                    // the three TREES, PLANTS and ROCKS groups created under it. A reused root
+                    // stands in as the sub-group until a group page picks one, so the null check
+                    // at the top of OnGUI lets the other pages open.
                     if (GameObject.Find("ForestDesigner"))
+                    {
                         HPFDparent = GameObject.Find("ForestDesigner");
+                        daSubParent = HPFDparent;
+                    }
                     else
                     {
                         HPFDparent = new GameObject("ForestDesigner");
@@ -1318,12 +1323,14 @@ public class ForestDesigner : EditorWindow
                                     // Blend Image
                                     Color above = theTexture.GetPixel((int)(daPosX + pixelX), (int)(daPosY + pixelY));
                                     // Both colours are premultiplied by their alpha. The source is
-                                    // then laid over what is already on the canvas and tinted by
-                                    // the renderer colour. Because children are blended in index
-                                    // order, later children cover earlier ones.
-                                    above *= above.a;
-                                    theOriginalColour *= theOriginalColour.a;
-                                    Color after = (above * (1 - theOriginalColour.a) + (theOriginalColour)) * origColour;
+                                    // then laid over what is already on the canvas, the sum is
+                                    // divided back by the new alpha and tinted by the renderer
+                                    // colour. Because children are blended in index order, later
+                                    // children cover earlier ones.
+                                    float afterAlpha = theOriginalColour.a + above.a * (1 - theOriginalColour.a);
+                                    Color after = (above * above.a * (1 - theOriginalColour.a) + theOriginalColour * theOriginalColour.a) / afterAlpha;
+                                    after.a = afterAlpha;
+                                    after *= origColour;
                                     theTexture.SetPixel((int)(daPosX + pixelX), (int)(daPosY + pixelY), after);
                                 }
                 }
@@ -1362,8 +1369,8 @@ public class ForestDesigner : EditorWindow
                         oldImageY = y;
                 }
 
-        newImageX = (newImageX - oldImageX);
-        newImageY = (newImageY - oldImageY);
+        newImageX = (newImageX - oldImageX) + 1;
+        newImageY = (newImageY - oldImageY) + 1;
 
         // Pads the cropped size up to a multiple of 4, for example 201 becomes 204. The extra
         // pixels are read from the canvas beyond the content and are usually transparent.
