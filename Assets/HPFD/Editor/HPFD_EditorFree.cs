@@ -1354,8 +1354,8 @@ public class ForestDesigner : EditorWindow
                         newImageY = y;
                 }
 
-        oldImageX = (float)theTexture.width;
-        oldImageY = (float)theTexture.height;
+        oldImageX = theTexture.width;
+        oldImageY = theTexture.height;
         // Starts the minimum at the full size so that any visible pixel lowers it. If the canvas
         // is fully transparent, the minimum stays at the size and the maximum at 0.
         for (int y = 0; y < theTexture.height; ++y)
@@ -1384,7 +1384,7 @@ public class ForestDesigner : EditorWindow
 
         for (int y = 0; y < newImage.height; ++y)
             for (int x = 0; x < newImage.width; ++x)
-                newImage.SetPixel(x, y, theTexture.GetPixel((int)(0 + oldImageX) + x, (int)(0 + oldImageY) + y));
+                newImage.SetPixel(x, y, theTexture.GetPixel((int)oldImageX + x, (int)oldImageY + y));
 
         newImage.Apply(false);
         byte[] bytes = newImage.EncodeToPNG();
@@ -1598,7 +1598,7 @@ public class ForestDesigner : EditorWindow
             {
                 // Grey output has the same size as the source. Only pixels with alpha above 0.8
                 // are kept; the rest stay transparent.
-                Texture2D newImage = new Texture2D((int)textureToDownload.texture.width, (int)textureToDownload.texture.height);
+                Texture2D newImage = new Texture2D(textureToDownload.texture.width, textureToDownload.texture.height);
                 for (int y = 0; y < newImage.height; ++y)
                 {
                     for (int x = newImage.width; x >= 0; --x)
@@ -1670,7 +1670,7 @@ public class ForestDesigner : EditorWindow
             {
                 GUILayout.BeginArea(new Rect(10, 140, 300, 500));
 
-                texture1 = (Texture2D)daMainObject.GetComponent<SpriteRenderer>().sprite.texture;
+                texture1 = daMainObject.GetComponent<SpriteRenderer>().sprite.texture;
                 tempX = texture1.width;
                 tempY = texture1.height;
 
