@@ -13,7 +13,7 @@ public class ForestDesigner : EditorWindow
     float randomY, randomRotate;
     float PosX, PosY, PosZ, tempFloatOne, tempFloatTwo, currSibling;
     float tempX, tempY, tempX2, tempY2, daSubParentScale, HPFDglobalScale;
-    bool boolOne, boolTwo, runOnceBool, assetCheckBool, assetCheckBool2, autoSelectBool;
+    bool boolOne, prefabCheckBool, runOnceBool, assetCheckBool, assetCheckBool2, autoSelectBool;
     bool displayGUI, directoryFind;
     int autoSelectGameObject;
     int wizardPage, tempInt;
@@ -86,7 +86,7 @@ public class ForestDesigner : EditorWindow
                 if (runOnceBool)
                 {
                     runOnceBool = false;
-                    boolTwo = false;
+                    prefabCheckBool = false;
                     daMainObject = null;
                     daCurrLayerObj = null;
                     currSibling = 0;
@@ -1052,7 +1052,7 @@ public class ForestDesigner : EditorWindow
 
         // Clears the cached prefab check so AfterSaveMenu looks the prefab up again for the new
         // object.
-        boolTwo = false;
+        prefabCheckBool = false;
     }
 
     public void GenerateObjectName(string daObjectName, bool daRandomizer, bool nextDesign, string theSeason, string daQuality, int currDesignNum, string stringOne, string stringTwo)
@@ -1692,11 +1692,11 @@ public class ForestDesigner : EditorWindow
                 }
                 GUILayout.Box(texture1, GUILayout.Width(tempX), GUILayout.Height(tempY));
 
-                // The prefab lookup runs once per selection. boolTwo caches it until something
-                // resets it.
-                if (boolTwo == false && daMainObject.transform.name.Length > 20)
+                // The prefab lookup runs once per selection. prefabCheckBool caches it until
+                // something resets it.
+                if (prefabCheckBool == false && daMainObject.transform.name.Length > 20)
                 {
-                    boolTwo = true;
+                    prefabCheckBool = true;
                     FindIfAssetIsAvailable2(daMainObject.transform.name.Substring(0, 21), HPFDpath + "/Prefab");
                 }
 
@@ -1725,7 +1725,7 @@ public class ForestDesigner : EditorWindow
                 else
                 {
                     EditorGUILayout.LabelField("Prefab file not found, it may have been deleted");
-                    boolTwo = false;
+                    prefabCheckBool = false;
                 }
 
 
@@ -1754,7 +1754,7 @@ public class ForestDesigner : EditorWindow
 
                             if (assetCheckBool)
                                 daMainObject.GetComponent<SpriteRenderer>().sprite = (Sprite)AssetDatabase.LoadAssetAtPath(HPFDpath + "/SavedImages/" + daMainObject.transform.name.Substring(0, 21) + "_HQ" + ".png", typeof(Sprite));
-                            boolTwo = false;
+                            prefabCheckBool = false;
                         }
                     }
                     if (daMainObject.GetComponent<SpriteRenderer>().sprite.name.Substring(21, 3) == "_HQ" || daMainObject.GetComponent<SpriteRenderer>().sprite.name.Substring(21, 3) == "_LQ")
@@ -1767,7 +1767,7 @@ public class ForestDesigner : EditorWindow
                             if (!assetCheckBool)
                                 LowerQualityTexture(daMainObject.transform.name.Substring(0, 21) + "_HQ", daMainObject.transform.name.Substring(0, 21) + "_MQ", 2);
                             daMainObject.GetComponent<SpriteRenderer>().sprite = (Sprite)AssetDatabase.LoadAssetAtPath(HPFDpath + "/SavedImages/" + daMainObject.transform.name.Substring(0, 21) + "_MQ" + ".png", typeof(Sprite));
-                            boolTwo = false;
+                            prefabCheckBool = false;
                         }
                     }
                     if (daMainObject.GetComponent<SpriteRenderer>().sprite.name.Substring(21, 3) == "_HQ" || daMainObject.GetComponent<SpriteRenderer>().sprite.name.Substring(21, 3) == "_MQ")
@@ -1780,7 +1780,7 @@ public class ForestDesigner : EditorWindow
                             if (!assetCheckBool)
                                 LowerQualityTexture(daMainObject.transform.name.Substring(0, 21) + "_HQ", daMainObject.transform.name.Substring(0, 21) + "_LQ", 3);
                             daMainObject.GetComponent<SpriteRenderer>().sprite = (Sprite)AssetDatabase.LoadAssetAtPath(HPFDpath + "/SavedImages/" + daMainObject.transform.name.Substring(0, 21) + "_LQ" + ".png", typeof(Sprite));
-                            boolTwo = false;
+                            prefabCheckBool = false;
                         }
                     }
                     // Only a 25-character sprite name is a greyscale copy; any other length offers
@@ -1797,7 +1797,7 @@ public class ForestDesigner : EditorWindow
 
                                 if (assetCheckBool)
                                     daMainObject.GetComponent<SpriteRenderer>().sprite = (Sprite)AssetDatabase.LoadAssetAtPath(HPFDpath + "/SavedImages/" + daMainObject.GetComponent<SpriteRenderer>().sprite.name.Substring(0, 24) + ".png", typeof(Sprite));
-                                boolTwo = false;
+                                prefabCheckBool = false;
                             }
                         }
                     }
@@ -1833,7 +1833,7 @@ public class ForestDesigner : EditorWindow
             }
             else
             {
-                boolTwo = false;
+                prefabCheckBool = false;
                 EditorGUILayout.LabelField("####ERROR: Sprite not found####");
             }
     }
